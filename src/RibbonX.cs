@@ -168,7 +168,7 @@ namespace DalroTix
         /// Subclasses AxHost only to reach its protected static GetIPictureDispFromPicture
         /// converter. No instance is ever created.
         /// </summary>
-        class ConvertImage : AxHost
+        internal class ConvertImage : AxHost
         {
             private ConvertImage() : base(null)
             {

@@ -8,8 +8,6 @@ namespace DalroTix
     using Microsoft.Office.Core;
     using Microsoft.Office.Interop.Outlook;
     using Microsoft.Office.Tools;
-    using Microsoft.Office.Tools.Outlook;
-    using Microsoft.Office.Tools.Ribbon;
     using Microsoft.VisualStudio.Tools.Applications.Runtime;
     using Outlook = Microsoft.Office.Interop.Outlook;
     using DalroTix.Office2007;
@@ -92,6 +90,20 @@ namespace DalroTix
             return (ribbon != null);
         }
         
+        #region VSTO generated code
+
+        /// <summary>
+        /// Attaches Startup, Shutdown and Outlook's Quit to their handlers.
+        /// </summary>
+        private void InternalStartup()
+        {
+            this.Startup += new System.EventHandler(ThisAddIn_Startup);
+            this.Shutdown += new System.EventHandler(ThisAddIn_Shutdown);
+            ((Outlook.ApplicationEvents_11_Event)this.Application).Quit += new Outlook.ApplicationEvents_11_QuitEventHandler(ThisAddIn_Quit);
+        }
+
+        #endregion
+
         #region Startup customization
         
         private object missing = System.Type.Missing;
