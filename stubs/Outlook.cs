@@ -107,15 +107,17 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    /// <summary>What went out: recipients, subject, and the X- headers (string named properties under PS_INTERNET_HEADERS).</summary>
+    /// <summary>What went out: recipients, subject, MAPI properties, and among them the X- headers (string named properties under PS_INTERNET_HEADERS).</summary>
     public class SentMessage
     {
         internal const string InternetHeaders = "{00020386-0000-0000-C000-000000000046}";
         public readonly string Recipients, Subject;
+        public readonly Dictionary<int, object> Properties;
         public readonly Dictionary<string, string> Headers = new Dictionary<string, string>();
 
         internal SentMessage(MapiMessage message)
         {
+            Properties = new Dictionary<int, object>(message.Props);
             Recipients = string.Join("; ", message.Recipients.Select(r => r.AddressEntry?.Address ?? r.Name));
             Subject = message.Subject;
             List<string> names = message.Store.PropertyNames;
