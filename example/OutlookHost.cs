@@ -18,14 +18,16 @@ public class OutlookHost
     public readonly object Ribbon;
     public readonly XDocument RibbonXml;
 
-    public OutlookHost(bool exchange = false, string version = "12.0.0.6423")
+    /// <summary>Starts Outlook, of the stand-in's own version unless one is given, and loads the add-in.</summary>
+    public OutlookHost(bool exchange = false, string version = null)
     {
-        Application.Version = version;
+        if (version != null)
+            Application.Version = version;
         if (exchange)
             Application.Session.ExchangeConnectionMode = OlExchangeConnectionMode.olOnline;
         Loader = new AddInLoader(Application);
         Loader.Load(typeof(DalroTix.ThisAddIn).Assembly);
-        if (int.Parse(version.Split('.')[0]) >= 12)
+        if (int.Parse(Application.Version.Split('.')[0]) >= 12)
         {
             Ribbon = Loader.RequestService(typeof(IRibbonExtensibility).GUID);
             RibbonXml = XDocument.Parse(((IRibbonExtensibility)Ribbon).GetCustomUI("Microsoft.Outlook.Mail.Compose"));
@@ -107,7 +109,7 @@ public class OutlookHost
     {
         int i = 0;
         bool exchange = false;
-        string version = "12.0.0.6423";
+        string version = null;
         for (; i < args.Length && args[i].StartsWith("--"); i++)
         {
             if (args[i] == "--exchange")
