@@ -45,11 +45,11 @@ namespace DalroTix
             string email = Properties.Settings.Default.emailToSend; 
 
             if (Selection != null)
-                foreach (Object var in Selection)
+                foreach (Object item in Selection)
                 {
-                    if (var is Outlook.MailItem)
+                    if (item is Outlook.MailItem)
                     {
-                        Outlook.MailItem original = var as Outlook.MailItem;
+                        Outlook.MailItem original = item as Outlook.MailItem;
                         
 
                         Outlook.MailItem newMailItem = null;
@@ -118,10 +118,10 @@ namespace DalroTix
           original.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olSave);
           // Move returns the item in its new folder. The original reference must not be used after
           // this line.
-          Outlook.MailItem t = original.Move(deleted) as Outlook.MailItem; 
-          t.Subject +="_deleted";
-          t.Save();
-          t.Delete(); 
+          Outlook.MailItem deletedItem = original.Move(deleted) as Outlook.MailItem; 
+          deletedItem.Subject +="_deleted";
+          deletedItem.Save();
+          deletedItem.Delete(); 
 
          
         }
@@ -178,7 +178,7 @@ namespace DalroTix
             newMailItem.DeleteAfterSubmit = true;
 
 
-            if (IsEchange(newMailItem))
+            if (IsExchange(newMailItem))
             {
                 ExchangeWorkaround(ref newMailItem); 
             }
@@ -190,7 +190,7 @@ namespace DalroTix
 
         private static void ExchangeWorkaround(ref Outlook.MailItem newMailItem)
         {
-            RDOMail cdoMail = null;
+            RDOMail rdoMail = null;
                 RDOSessionClass rdoOlSess = new RDOSessionClass(); 
                 rdoOlSess.MAPIOBJECT =  Globals.ThisAddIn.Application.Session.MAPIOBJECT;
  
@@ -199,17 +199,17 @@ namespace DalroTix
         		string strMsgID  = newMailItem.EntryID;
                 newMailItem.Save(); 
                 // access the message that we have just saved through Outlook
-                cdoMail = rdoOlSess.GetMessageFromID(strMsgID);
+                rdoMail = rdoOlSess.GetMessageFromID(strMsgID);
       
          
         		// get the PR_RCVD_REPRESENTING_ENTRYID property value from the message
         		// and save it to the PR_SENT_REPRESENTING_ENTRYID property
         		MAPIUtils mapiUtils = new MAPIUtils(); 
-        		object val = mapiUtils.HrGetOneProp(cdoMail.MAPIOBJECT, 0x00430102);
-        		mapiUtils.HrSetOneProp(cdoMail.MAPIOBJECT, 0x00410102, val, true);
+        		object val = mapiUtils.HrGetOneProp(rdoMail.MAPIOBJECT, 0x00430102);
+        		mapiUtils.HrSetOneProp(rdoMail.MAPIOBJECT, 0x00410102, val, true);
 
-        cdoMail.Save(); 
-        cdoMail.Send();
+        rdoMail.Save(); 
+        rdoMail.Send();
    
 // Flushes the outbox so that the RDO-submitted message goes out without waiting for the next
 // send/receive.
@@ -240,7 +240,7 @@ mapiUtils.DeliverNow(3, 0);
         {
             // The item is saved so that EntryID is valid for opening it through RDO.
             Item.Save();
-            Redemption.RDOMail ref1 = null;
+            Redemption.RDOMail rdoMail = null;
             
             Redemption.RDOSessionClass rdo = new Redemption.RDOSessionClass(); 
             rdo.MAPIOBJECT =  Globals.ThisAddIn.Application.Session.MAPIOBJECT;
@@ -254,11 +254,11 @@ mapiUtils.DeliverNow(3, 0);
                         
                             strEntryID = Item.EntryID;
         
-                            ref1 = rdo.GetMessageFromID(strEntryID, null,null);
+                            rdoMail = rdo.GetMessageFromID(strEntryID, null,null);
 
-                    ref1.Recipients.ResolveAll(); 
+                    rdoMail.Recipients.ResolveAll(); 
 
-                        foreach (Redemption.RDORecipient recipient in ref1.Recipients)
+                        foreach (Redemption.RDORecipient recipient in rdoMail.Recipients)
                         {
                             // When a recipient has an address entry, its SMTP address is recorded.
                             // When the entry is null, the display name is recorded. A recipient
@@ -337,7 +337,7 @@ mapiUtils.DeliverNow(3, 0);
             return fieldsMapi;
         }
 
-        private static bool IsEchange(Microsoft.Office.Interop.Outlook.MailItem item)
+        private static bool IsExchange(Microsoft.Office.Interop.Outlook.MailItem item)
         {
             //try to get the namespace for the exchange
             Microsoft.Office.Interop.Outlook.NameSpace mapiNS =  Globals.ThisAddIn.Application.GetNamespace("MAPI");

@@ -241,12 +241,12 @@ namespace DalroTix
                 RDOMail item = current.Items[i];
                 if (item.MessageClass == "IPM.Appointment")
                 {
-                    RDOAppointmentItem cont = item as RDOAppointmentItem;
+                    RDOAppointmentItem appointment = item as RDOAppointmentItem;
                     // Keeps only appointments whose ExpiryTime is later than the current local
                     // time.
-                    if(cont.ExpiryTime > DateTime.Now)
+                    if(appointment.ExpiryTime > DateTime.Now)
                     {
-                        items.Add(cont);
+                        items.Add(appointment);
                     }
                 } 
             }
