@@ -42,7 +42,6 @@ namespace DalroTix
             // A null selection does nothing. Non-mail items in the selection are skipped.
             if (Selection == null)
                 return; 
-            string email = Properties.Settings.Default.emailToSend; 
 
             if (Selection != null)
                 foreach (Object item in Selection)
@@ -131,12 +130,11 @@ namespace DalroTix
         {
             try
             {
-                Outlook.MailItem original = mailItem;
                 // The copy must be taken before SaveOriginalInSent, because that call moves and
                 // deletes the original.
                 Outlook.MailItem newMailItem = mailItem.Copy() as Microsoft.Office.Interop.Outlook.MailItem;
 
-                SaveOriginalInSent(original);
+                SaveOriginalInSent(mailItem);
 
                 ChangeAndSend(ref newMailItem, GarvivelMode.Send);
             }
@@ -172,7 +170,6 @@ namespace DalroTix
             AddXHeader(ref newMailItem, "X-former-bcc", fields.BCC);
 
             AddXHeader(ref newMailItem, "X-garvivel-draft", GetXHeaderDraftValue(mode));
-            var oldSaveSentItems = newMailItem.SaveSentMessageFolder;
             // The sent copy is not kept. The visible copy in Sent Items comes from
             // SaveOriginalInSent on the send path.
             newMailItem.DeleteAfterSubmit = true;
@@ -266,7 +263,7 @@ mapiUtils.DeliverNow(3, 0);
                             if (recipient.AddressEntry != null 
                                 &&recipient.AddressEntry.SMTPAddress != null )
                             {
-                                switch ((int) recipient.Type)
+                                switch (recipient.Type)
                                 {
                                     case (int)Redemption.rdoRecipientType.olTo :
                                         strTo += recipient.AddressEntry.SMTPAddress + HeaderItemDelimiter; 
@@ -284,7 +281,7 @@ mapiUtils.DeliverNow(3, 0);
                             }
                             else if (recipient.AddressEntry == null)
                             {
-                                switch ((int)recipient.Type)
+                                switch (recipient.Type)
                                 {
                                     case (int)Redemption.rdoRecipientType.olTo:
                                         strTo += recipient.Name + HeaderItemDelimiter;
@@ -333,8 +330,7 @@ mapiUtils.DeliverNow(3, 0);
                 }
             
 
-            MailItemFields fieldsMapi = new MailItemFields(strTo, strCc, strBc);
-            return fieldsMapi;
+            return new MailItemFields(strTo, strCc, strBc);
         }
 
         private static bool IsExchange(Microsoft.Office.Interop.Outlook.MailItem item)

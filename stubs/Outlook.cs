@@ -253,7 +253,6 @@ namespace Microsoft.Office.Interop.Outlook
         public string To { get => Names(1); set => SetNames(1, value); }
         public string CC { get => Names(2); set => SetNames(2, value); }
         public string BCC { get => Names(3); set => SetNames(3, value); }
-        public MAPIFolder SaveSentMessageFolder => Store.GetDefaultFolder(OlDefaultFolders.olFolderSentMail);
 
         public object Copy()
         {
